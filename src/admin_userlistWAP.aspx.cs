@@ -178,7 +178,7 @@ namespace BralaRia.WebSite.myAccount
                   
 
 
-                DataSet ds = ExUtility.DbHelperSQL.ExecuteDataset(Tool._ConnStr, System.Data.CommandType.Text, sqlstr);
+                DataSet ds = BralaRia.ClassManager.ExUtility.DbHelperSQL.ExecuteDataset(Tool._ConnStr, System.Data.CommandType.Text, sqlstr);
                 if (ds != null)
                 {
                     if (ds.Tables[0].Rows.Count > 0)

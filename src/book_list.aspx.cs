@@ -142,7 +142,7 @@ namespace BralaRia.WebSite.myAccount
                 //统计
                 string sqlstr = "select sum(money) as n from wap_myaccount where " + condition;
 
-                DataSet ds = ExUtility.DbHelperSQL.ExecuteDataset(Tool._ConnStr, System.Data.CommandType.Text, sqlstr);
+                DataSet ds = BralaRia.ClassManager.ExUtility.DbHelperSQL.ExecuteDataset(Tool._ConnStr, System.Data.CommandType.Text, sqlstr);
                 if (ds != null)
                 {
                     if (ds.Tables[0].Rows.Count > 0)

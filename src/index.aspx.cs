@@ -16,11 +16,11 @@ namespace BralaRia.WebSite.myAccount
 
             if (action == "webAdmin")
             {
-                Response.Redirect("userlist.aspx?classid=" + classid);
+                Response.Redirect("userlist.aspx?classid=" + classid + "&sid=" + sid);
             }
             else if (action == "webAdmin00")
             {
-                Response.Redirect("admin_userlist.aspx?classid=" + classid);
+                Response.Redirect("admin_userlist.aspx?classid=" + classid + "&sid=" + sid);
             }
             else if (action == "wapAdmin")
             {
