@@ -13,7 +13,7 @@ pids=()
 trap 'kill "${pids[@]}" 2>/dev/null; wait' EXIT
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 127.0.0.1 1433 run/myAccount.db db/schema.sql > run/sqlserver.log 2>&1 &
 pids+=($!)
-MONO_IOMAP=all fastcgi-mono-server4 /applications=/myAccount:"$top"/src/ /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
+fastcgi-mono-server4 /applications=/myAccount:"$top"/src/ /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
 pids+=($!)
 nginx -p "$top/" -c nginx.conf -e run/nginx-error.log &
 pids+=($!)
