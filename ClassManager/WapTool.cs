@@ -41,7 +41,7 @@ namespace BralaRia.ClassManager.Tool
         }
 
         /// <summary>
-        /// 上一页、下一页
+        /// 上一页、下一页；页面的 linkURL 不含 sid，链接带上当前的 sid
         /// </summary>
         public static string GetPageLinkShowTOP(string ver, string lang, long total, long pageSize, long CurrentPage, string linkURL)
         {

@@ -100,6 +100,13 @@ public class PageTests
         return ids;
     }
 
+    static (string key, string id) AddOne()
+    {
+        string key = Key();
+        Add("sid1003", "101", "1", "7", key);
+        return (key, AddedIds(key, 1)[0]);
+    }
+
     [Fact]
     public void IndexRedirectsTheMemberToOwnEntriesWithTheirSum()
     {
@@ -188,9 +195,7 @@ public class PageTests
     [Fact]
     public void MemberDeletesOnlyOwnEntry()
     {
-        string key = Key();
-        Add("sid1003", "101", "1", "7", key);
-        string id = AddedIds(key, 1)[0];
+        (string key, string id) = AddOne();
         Get("admin_WAPdel02.aspx?action=godel&siteid=1000&classid=101&sid=sid1002&id=" + id);
         AddedIds(key, 1);
         Assert.Contains("删除成功", Get("admin_WAPdel02.aspx?action=godel&siteid=1000&classid=101&sid=sid1003&id=" + id));
@@ -200,9 +205,7 @@ public class PageTests
     [Fact]
     public void SiteManagerDeletesAnEntryOfTheSite()
     {
-        string key = Key();
-        Add("sid1003", "101", "1", "7", key);
-        string id = AddedIds(key, 1)[0];
+        (string key, string id) = AddOne();
         Assert.Contains("没有权限", Get("admin_WAPdel.aspx?action=godel&siteid=1000&classid=102&sid=sid1003&id=" + id));
         Assert.Contains("删除成功", Get("admin_WAPdel.aspx?action=godel&siteid=2000&classid=201&sid=sid2000&id=" + id));
         AddedIds(key, 1);
@@ -213,9 +216,7 @@ public class PageTests
     [Fact]
     public void SuperAdminDeletesAnyEntry()
     {
-        string key = Key();
-        Add("sid1003", "101", "1", "7", key);
-        string id = AddedIds(key, 1)[0];
+        (string key, string id) = AddOne();
         Assert.Contains("没有权限", Get("admin_WAPdel00.aspx?action=godel&siteid=1000&classid=101&sid=sid1000&id=" + id));
         AddedIds(key, 1);
         Assert.Contains("删除成功", Get("admin_WAPdel00.aspx?action=godel&siteid=2000&classid=0&sid=sid1&id=" + id));
@@ -319,9 +320,7 @@ public class PageTests
     [Fact]
     public void WebBackEndChecksForTheSuperAdminOnly()
     {
-        string key = Key();
-        Add("sid1003", "101", "1", "1", key);
-        string id = AddedIds(key, 1)[0];
+        string id = AddOne().id;
         HttpClient client = Client();
         var page = Open(client, "index.aspx?action=webAdmin&sid=sid1001");
         Assert.Contains("没有权限", PostBack(client, page, "CommandType", "uncheck", "hidHangBiaoShis", id).html);
