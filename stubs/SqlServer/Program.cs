@@ -55,7 +55,11 @@ class Program
                 {
                     if (type == 0x12) Send(s, PreLogin());
                     else if (type == 0x10) Send(s, Login(BitConverter.ToInt32(data, 8)));
-                    else if (type == 0x01) Send(s, Batch(Encoding.Unicode.GetString(data, BitConverter.ToInt32(data, 0), data.Length - BitConverter.ToInt32(data, 0)), new Dictionary<string, object>()));
+                    else if (type == 0x01)
+                    {
+                        int headers = BitConverter.ToInt32(data, 0);
+                        Send(s, Batch(Encoding.Unicode.GetString(data, headers, data.Length - headers), new Dictionary<string, object>()));
+                    }
                     else if (type == 0x03) Send(s, Rpc(data));
                     else if (type == 0x06) Send(s, Done(0x20, 0, 0));
                 }
