@@ -31,9 +31,9 @@ namespace BralaRia.WebSite.myAccount
         protected void Page_Load(object sender, EventArgs e)
         {
             DateTime timec = System.DateTime.Now;
+            IsCheckManagerLvl("|00|", "", "");
             if (!this.Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|", "", "");
                 bindData();
             }
 
@@ -234,6 +234,7 @@ namespace BralaRia.WebSite.myAccount
             long total = bll.GetListCount(strWhere);
             AspNetPager1.RecordCount = Convert.ToInt32(total);
             AspNetPager1.PageSize = Convert.ToInt32(this.PageSize);
+            AspNetPager1.CurrentPageIndex = 1;
 
 
 
@@ -339,9 +340,9 @@ namespace BralaRia.WebSite.myAccount
                 ss = strCategoryID.Split(',');
                 if (ss != null && ss.Length > 0)
                 {
+                    SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
 
                         for (int j = 0; j < ss.Length; j++)
@@ -351,7 +352,6 @@ namespace BralaRia.WebSite.myAccount
                             cmd.ExecuteNonQuery();
 
                         }
-                        conn.Close();
 
                     }
                     catch (Exception ex)
@@ -360,7 +360,7 @@ namespace BralaRia.WebSite.myAccount
                     }
                     finally
                     {
-
+                        conn.Close();
                     }
                 }
                 bindData();
@@ -383,9 +383,9 @@ namespace BralaRia.WebSite.myAccount
                 ss = strCategoryID.Split(',');
                 if (ss != null && ss.Length > 0)
                 {
+                    SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
 
                         for (int j = 0; j < ss.Length; j++)
@@ -395,7 +395,6 @@ namespace BralaRia.WebSite.myAccount
                             cmd.ExecuteNonQuery();
 
                         }
-                        conn.Close();
 
                     }
                     catch (Exception ex)
@@ -404,7 +403,7 @@ namespace BralaRia.WebSite.myAccount
                     }
                     finally
                     {
-
+                        conn.Close();
                     }
                 }
                 bindData();

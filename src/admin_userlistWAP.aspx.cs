@@ -95,6 +95,7 @@ namespace BralaRia.WebSite.myAccount
 
             if (totype != "")
             {
+                if (Tool.IsNumeric(totype) == false) totype = "0";
                 condition = condition + " and totype = " + Int64.Parse(totype);
             }
 
@@ -166,7 +167,7 @@ namespace BralaRia.WebSite.myAccount
                 //因为分页后从第2页开始的排序序号不是继续排，所以用这id变量来计算
                 index = (pageSize) * (CurrentPage - 1);
 
-                linkURL = http_start + "myAccount/admin_userlistWAP.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;touserid=" + touserid + "&amp;starttime=" + starttime + "&amp;endtime=" + endtime + "&amp;key=" + HttpUtility.UrlEncode(key); 
+                linkURL = http_start + "myAccount/admin_userlistWAP.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;touserid=" + touserid + "&amp;starttime=" + HttpUtility.UrlEncode(starttime) + "&amp;endtime=" + HttpUtility.UrlEncode(endtime) + "&amp;key=" + HttpUtility.UrlEncode(key); 
 
                 linkTOP = Tool.GetPageLinkShowTOP(ver, lang, total, pageSize, CurrentPage, linkURL);
                 linkURL = Tool.GetPageLink(ver, lang, total, pageSize, CurrentPage, linkURL);

@@ -87,6 +87,7 @@ namespace BralaRia.WebSite.myAccount
 
             if (totype != "")
             {
+                if (!WapTool.IsNumeric(totype)) totype = "0";
                 condition += " and totype = " + long.Parse(totype) + "";
             }
 
@@ -130,7 +131,7 @@ namespace BralaRia.WebSite.myAccount
                 }
                 CurrentPage = WapTool.CheckCurrpage(Convert.ToInt32(total), pageSize, CurrentPage);
                 index = pageSize * (CurrentPage - 1);
-                linkURL = http_start + "myAccount/admin_userlistWAP00.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;tositeid=" + tositeid + "&amp;touserid=" + touserid + "&amp;starttime=" + starttime + "&amp;endtime=" + endtime + "&amp;key=" + HttpUtility.UrlEncode(key) + "";
+                linkURL = http_start + "myAccount/admin_userlistWAP00.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;tositeid=" + tositeid + "&amp;touserid=" + touserid + "&amp;starttime=" + HttpUtility.UrlEncode(starttime) + "&amp;endtime=" + HttpUtility.UrlEncode(endtime) + "&amp;key=" + HttpUtility.UrlEncode(key) + "";
                 linkTOP = WapTool.GetPageLinkShowTOP(ver, lang, total, pageSize, CurrentPage, linkURL);
                 linkURL = WapTool.GetPageLink(ver, lang, total, pageSize, CurrentPage, linkURL);
                 listVo = Block.GetListVo(pageSize, CurrentPage, condition, "*", "id", total, 1);

@@ -80,6 +80,7 @@ namespace BralaRia.WebSite.myAccount
             //类型
             if (totype != "")
             {
+                if (Tool.IsNumeric(totype) == false) totype = "0";
                 condition = condition + " and totype = " + Int64.Parse(totype);
             }
 
@@ -133,7 +134,7 @@ namespace BralaRia.WebSite.myAccount
                 //因为分页后从第2页开始的排序序号不是继续排，所以用这id变量来计算
                 index = (pageSize) * (CurrentPage - 1);
 
-                linkURL = http_start + "myAccount/book_list.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;starttime=" + starttime + "&amp;endtime=" + endtime + "&amp;key=" + HttpUtility.UrlEncode(key);
+                linkURL = http_start + "myAccount/book_list.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;starttime=" + HttpUtility.UrlEncode(starttime) + "&amp;endtime=" + HttpUtility.UrlEncode(endtime) + "&amp;key=" + HttpUtility.UrlEncode(key);
 
                 linkTOP = Tool.GetPageLinkShowTOP(ver, lang, total, pageSize, CurrentPage, linkURL);
                 linkURL = Tool.GetPageLink(ver, lang, total, pageSize, CurrentPage, linkURL);

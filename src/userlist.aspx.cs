@@ -26,9 +26,9 @@ namespace BralaRia.WebSite.myAccount
         protected void Page_Load(object sender, EventArgs e)
         {
             DateTime dt1 = System.DateTime.Now;
+            IsCheckManagerLvl("|00|02|03|", "", "");
             if (!this.Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|02|03|", "", "");
                 LoadTree();
                 bindData();
             }
@@ -169,12 +169,13 @@ namespace BralaRia.WebSite.myAccount
                 string[] info = hidHangBiaoShi.Split(',');
                 if (info != null && info.Length > 0)
                 {
+                    System.Data.SqlClient.SqlConnection conn = null;
                     try
                     {
 
                         for (int i = 0; i < info.Length; i++)
                         {
-                            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
+                            conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("delete from wap_myAccount where siteid=" + SiteId + " and id=@id", conn);
                             cmd.Parameters.AddWithValue("@id", info[i].ToString());
                             conn.Open();
@@ -189,8 +190,9 @@ namespace BralaRia.WebSite.myAccount
                     }
                     finally
                     {
+                        if (conn != null) conn.Close();
                     }
-                    MessageBox.Show(this, "删除成功！");
+                    if (strCommandResult == "") MessageBox.Show(this, "删除成功！");
                     bindData();
                 }
             }
@@ -255,6 +257,7 @@ namespace BralaRia.WebSite.myAccount
                         strstr = "没有更新到数据！";
                     }
                 }
+                conn.Close();
             }
             bindData();
             if (strstr != "")
@@ -320,6 +323,7 @@ namespace BralaRia.WebSite.myAccount
                 long ir = bllWAPBook.GetListCount(strWhere);
                 this.AspNetPager1.RecordCount = Convert.ToInt32(ir.ToString());
                 this.AspNetPager1.PageSize = Convert.ToInt32(PageSize);
+                this.AspNetPager1.CurrentPageIndex = 1;
 
                 this.DataGrid1.DataSource = bllWAPBook.GetList(AspNetPager1.PageSize, AspNetPager1.CurrentPageIndex, strWhere, "", strOrderColunmName, ir, Convert.ToInt32(strOrderType));
                 this.DataGrid1.DataBind();
@@ -425,9 +429,9 @@ namespace BralaRia.WebSite.myAccount
                 string[] info = hidHangBiaoShi.Split(',');
                 if (info != null && info.Length > 0)
                 {
+                    System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
                         for (int i = 0; i < info.Length; i++)
                         {
@@ -435,7 +439,6 @@ namespace BralaRia.WebSite.myAccount
                             cmd.Parameters.AddWithValue("@id", info[i].ToString());
                             cmd.ExecuteNonQuery();
                         }
-                        conn.Close();
                     }
                     catch (Exception err)
                     {
@@ -444,6 +447,7 @@ namespace BralaRia.WebSite.myAccount
                     }
                     finally
                     {
+                        conn.Close();
                     }
 
                 }
@@ -473,9 +477,9 @@ namespace BralaRia.WebSite.myAccount
                 string[] info = hidHangBiaoShi.Split(',');
                 if (info != null && info.Length > 0)
                 {
+                    System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
                         for (int i = 0; i < info.Length; i++)
                         {
@@ -483,7 +487,6 @@ namespace BralaRia.WebSite.myAccount
                             cmd.Parameters.AddWithValue("@id", info[i].ToString());
                             cmd.ExecuteNonQuery();
                         }
-                        conn.Close();
                     }
                     catch (Exception err)
                     {
@@ -491,6 +494,7 @@ namespace BralaRia.WebSite.myAccount
                     }
                     finally
                     {
+                        conn.Close();
                     }
                 }
                 bindData();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -100,6 +101,12 @@ public class PageTests
         return ids;
     }
 
+    // the site's open connections to the SQL Server stand-in (port 1433 = 0599)
+    static int SqlConnections()
+    {
+        return File.ReadLines("/proc/net/tcp").Skip(1).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Count(f => f[2].EndsWith(":0599") && f[3] == "01");
+    }
+
     static (string key, string id) AddOne()
     {
         string key = Key();
@@ -190,6 +197,7 @@ public class PageTests
         html = Get("book_list.aspx?siteid=1000&classid=102&sid=sid1003&page=99&key=" + key);
         Assert.Contains("2/2", html);
         Assert.Single(Entries(html));
+        Assert.Contains("starttime=x%22y&amp;", Get("admin_userlistWAP.aspx?siteid=1000&classid=102&sid=sid1000&starttime=x\"y&key=" + key));
     }
 
     [Fact]
@@ -315,6 +323,10 @@ public class PageTests
         Assert.Contains("删除成功", html);
         Assert.DoesNotContain(Rows(html), r => ids.Contains(r[0]));
         AddedIds(key, 0);
+        (string kept, string id) = AddOne();
+        Assert.Contains("没有权限", PostBack(Client(), (new Uri("http://127.0.0.1:8080/myAccount/userlist.aspx?sid=sid1003"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
+        Assert.Contains("没有权限", PostBack(Client(), (new Uri("http://127.0.0.1:8080/myAccount/admin_userlist.aspx?sid=sid1001"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
+        AddedIds(kept, 1);
     }
 
     [Fact]
@@ -342,6 +354,9 @@ public class PageTests
         Assert.Contains("成功转移：2条记录", html);
         Assert.All(Rows(html).Where(r => ids.Contains(r[0])), r => Assert.Equal("102", r[3]));
         Assert.Equal(2, Rows(html).Count(r => ids.Contains(r[0])));
+        int open = SqlConnections();
+        PostBack(client, page, "CommandType", "myitem", "DropDownList2", "101", "hidHangBiaoShis", ids[0]);
+        Assert.Equal(open, SqlConnections());
     }
 
     [Fact]
