@@ -324,8 +324,8 @@ public class PageTests
         Assert.DoesNotContain(Rows(html), r => ids.Contains(r[0]));
         AddedIds(key, 0);
         (string kept, string id) = AddOne();
-        Assert.Contains("没有权限", PostBack(Client(), (new Uri("http://127.0.0.1:8080/myAccount/userlist.aspx?sid=sid1003"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
-        Assert.Contains("没有权限", PostBack(Client(), (new Uri("http://127.0.0.1:8080/myAccount/admin_userlist.aspx?sid=sid1001"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
+        Assert.Contains("没有权限", PostBack(client, (new Uri(client.BaseAddress, "userlist.aspx?sid=sid1003"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
+        Assert.Contains("没有权限", PostBack(client, (new Uri(client.BaseAddress, "admin_userlist.aspx?sid=sid1001"), ""), "__EVENTTARGET", "", "CommandType", "del", "hidHangBiaoShis", id).html);
         AddedIds(kept, 1);
     }
 
