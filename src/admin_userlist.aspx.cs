@@ -30,7 +30,7 @@ namespace BralaRia.WebSite.myAccount
         /// <param name="e"></param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            DateTime timec = System.DateTime.Now;
+            DateTime time1 = System.DateTime.Now;
             IsCheckManagerLvl("|00|", "", "");
             if (!this.Page.IsPostBack)
             {
@@ -60,7 +60,7 @@ namespace BralaRia.WebSite.myAccount
 
             DateTime time2 = System.DateTime.Now;
 
-            TimeSpan ts = time2 - timec;
+            TimeSpan ts = time2 - time1;
             loadpagetime = ts.TotalMilliseconds.ToString();
         }
 
@@ -294,11 +294,11 @@ namespace BralaRia.WebSite.myAccount
         {
             string strInfo = "";
             wap_myAccount_BLL bll = new wap_myAccount_BLL(InstanceName);
-            string strCategoryID = GetRequestValue("hidHangBiaoShis");
-            if (strCategoryID != "")
+            string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
+            if (hidHangBiaoShi != "")
             {
                 string[] ss;
-                ss = strCategoryID.Split(',');
+                ss = hidHangBiaoShi.Split(',');
                 if (ss != null && ss.Length > 0)
                 {
                     try
@@ -333,11 +333,11 @@ namespace BralaRia.WebSite.myAccount
         private string CheckRecords()
         {
             string strInfo = "";
-            string strCategoryID = GetRequestValue("hidHangBiaoShis");
-            if (strCategoryID != "")
+            string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
+            if (hidHangBiaoShi != "")
             {
                 string[] ss;
-                ss = strCategoryID.Split(',');
+                ss = hidHangBiaoShi.Split(',');
                 if (ss != null && ss.Length > 0)
                 {
                     SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
@@ -376,11 +376,11 @@ namespace BralaRia.WebSite.myAccount
         private string UnCheckRecords()
         {
             string strInfo = "";
-            string strCategoryID = GetRequestValue("hidHangBiaoShis");
-            if (strCategoryID != "")
+            string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
+            if (hidHangBiaoShi != "")
             {
                 string[] ss;
-                ss = strCategoryID.Split(',');
+                ss = hidHangBiaoShi.Split(',');
                 if (ss != null && ss.Length > 0)
                 {
                     SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
@@ -421,11 +421,11 @@ namespace BralaRia.WebSite.myAccount
 
             try
             {
-                string strUrl = GetRequestValue("hidHangBiaoShis");
+                string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
 
-                if (strUrl != "")
+                if (hidHangBiaoShi != "")
                 {
-                    Response.Redirect("admin_guestlist.aspx?id=" + strUrl);
+                    Response.Redirect("admin_guestlist.aspx?id=" + hidHangBiaoShi);
                 }
             }
             catch (Exception ex)

@@ -115,14 +115,14 @@ namespace BralaRia.WebSite.myAccount
                     pageSize = classVo.ismodel;
                 }
 
-                wap_myAccount_BLL Block = new wap_myAccount_BLL(InstanceName);
+                wap_myAccount_BLL bll = new wap_myAccount_BLL(InstanceName);
                 if (GetRequestValue("getTotal") != "")
                 {
                     total = long.Parse(GetRequestValue("getTotal"));
                 }
                 else
                 {
-                    total = Block.GetListCount(condition);
+                    total = bll.GetListCount(condition);
                 }
                 if (GetRequestValue("page") != "")
                 {
@@ -134,7 +134,7 @@ namespace BralaRia.WebSite.myAccount
                 linkURL = http_start + "myAccount/admin_userlistWAP00.aspx?action=class&amp;siteid=" + siteid + "&amp;classid=" + classid + "&amp;getTotal=" + total + "&amp;totype=" + totype + "&amp;tositeid=" + tositeid + "&amp;touserid=" + touserid + "&amp;starttime=" + HttpUtility.UrlEncode(starttime) + "&amp;endtime=" + HttpUtility.UrlEncode(endtime) + "&amp;key=" + HttpUtility.UrlEncode(key) + "";
                 linkTOP = WapTool.GetPageLinkShowTOP(ver, lang, total, pageSize, CurrentPage, linkURL);
                 linkURL = WapTool.GetPageLink(ver, lang, total, pageSize, CurrentPage, linkURL);
-                listVo = Block.GetListVo(pageSize, CurrentPage, condition, "*", "id", total, 1);
+                listVo = bll.GetListVo(pageSize, CurrentPage, condition, "*", "id", total, 1);
                 string strSQL = "select sum(money) as n from wap_myaccount where "+condition+"";
                 DataSet ds = BralaRia.ClassManager.ExUtility.DbHelperSQL.ExecuteDataset(WapTool._ConnStr, CommandType.Text, strSQL);
                 
