@@ -71,7 +71,7 @@ namespace BralaRia.WebSite.myAccount
                         vo.remark = remark;
                         vo.payTime = long.Parse(paytime);
                         vo.addTime = System.DateTime.Now;
-                        long id = bll.Add(vo);
+                        bll.Add(vo);
                         INFO = "OK";
                         VisiteCount("记帐了");
                     }

@@ -307,7 +307,7 @@ namespace BralaRia.WebSite.myAccount
                         for (int j = 0; j < ss.Length; j++)
                         {
                             //管理员删除
-                            bll.Delete(Convert.ToInt64(ss[j].ToString()));
+                            bll.Delete(Convert.ToInt64(ss[j]));
                         }
 
 
@@ -348,7 +348,7 @@ namespace BralaRia.WebSite.myAccount
                         for (int j = 0; j < ss.Length; j++)
                         {
                             SqlCommand cmd = new SqlCommand("update wap_myAccount set ischeck=0 where id=@id", conn);
-                            cmd.Parameters.AddWithValue("@id", Convert.ToInt64(ss[j].ToString()));
+                            cmd.Parameters.AddWithValue("@id", Convert.ToInt64(ss[j]));
                             cmd.ExecuteNonQuery();
 
                         }
@@ -391,7 +391,7 @@ namespace BralaRia.WebSite.myAccount
                         for (int j = 0; j < ss.Length; j++)
                         {
                             SqlCommand cmd = new SqlCommand("update wap_myAccount set ischeck=1 where id=@id", conn);
-                            cmd.Parameters.AddWithValue("@id", Convert.ToInt64(ss[j].ToString()));
+                            cmd.Parameters.AddWithValue("@id", Convert.ToInt64(ss[j]));
                             cmd.ExecuteNonQuery();
 
                         }

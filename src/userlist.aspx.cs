@@ -162,7 +162,6 @@ namespace BralaRia.WebSite.myAccount
         private string DelRecords()
         {
             string strCommandResult = "";
-            wap_myAccount_BLL txlo_1 = new wap_myAccount_BLL(InstanceName);
             string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
             if (hidHangBiaoShi != "")
             {
@@ -177,7 +176,7 @@ namespace BralaRia.WebSite.myAccount
                         {
                             conn = new System.Data.SqlClient.SqlConnection(PubConstant.GetConnectionString(InstanceName));
                             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("delete from wap_myAccount where siteid=" + SiteId + " and id=@id", conn);
-                            cmd.Parameters.AddWithValue("@id", info[i].ToString());
+                            cmd.Parameters.AddWithValue("@id", info[i]);
                             conn.Open();
                             cmd.ExecuteNonQuery();
                             conn.Close();
@@ -238,8 +237,8 @@ namespace BralaRia.WebSite.myAccount
                         try
                         {
                             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update wap_myAccount set book_classid=@classid where siteid = " + SiteId + " and id=@id", conn);
-                            cmd.Parameters.AddWithValue("@classid", DropDownList2.SelectedItem.Value.ToString());
-                            cmd.Parameters.AddWithValue("@id", info[i].ToString());
+                            cmd.Parameters.AddWithValue("@classid", DropDownList2.SelectedItem.Value);
+                            cmd.Parameters.AddWithValue("@id", info[i]);
                             k = k + cmd.ExecuteNonQuery();
                             strstr = "成功转移：" + k.ToString() + "条记录,已存在" + System.Convert.ToString(info.Length - k) + "条！";
                         }
@@ -321,7 +320,7 @@ namespace BralaRia.WebSite.myAccount
             {
                 wap_myAccount_BLL bllWAPBook = new wap_myAccount_BLL(InstanceName);
                 long ir = bllWAPBook.GetListCount(strWhere);
-                this.AspNetPager1.RecordCount = Convert.ToInt32(ir.ToString());
+                this.AspNetPager1.RecordCount = Convert.ToInt32(ir);
                 this.AspNetPager1.PageSize = Convert.ToInt32(PageSize);
                 this.AspNetPager1.CurrentPageIndex = 1;
 
@@ -436,7 +435,7 @@ namespace BralaRia.WebSite.myAccount
                         for (int i = 0; i < info.Length; i++)
                         {
                             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update wap_myAccount set ischeck=0 where id=@id and siteid=" + SiteId + "", conn);
-                            cmd.Parameters.AddWithValue("@id", info[i].ToString());
+                            cmd.Parameters.AddWithValue("@id", info[i]);
                             cmd.ExecuteNonQuery();
                         }
                     }
@@ -484,7 +483,7 @@ namespace BralaRia.WebSite.myAccount
                         for (int i = 0; i < info.Length; i++)
                         {
                             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update wap_myAccount set ischeck=1 where id=@id and siteid=" + SiteId + "", conn);
-                            cmd.Parameters.AddWithValue("@id", info[i].ToString());
+                            cmd.Parameters.AddWithValue("@id", info[i]);
                             cmd.ExecuteNonQuery();
                         }
                     }
